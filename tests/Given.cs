@@ -35,6 +35,14 @@ namespace PRITEVEL.Tests
                 .SetValue("EASServer", address);
         }
 
+        /// <summary>Gives the firmware stand-in these readings.</summary>
+        public static void Firmware(string readings)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "pritevel-firmware.txt");
+            File.WriteAllText(path, readings);
+            Environment.SetEnvironmentVariable("PRITEVEL_FIRMWARE", path);
+        }
+
         /// <summary>Settings holding these results in slot order, warranty started half a year ago.</summary>
         public static csSettings Settings(params BCResults[] results)
         {
