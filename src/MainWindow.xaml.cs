@@ -1,6 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
 
 namespace PRITEVEL
 {
@@ -9,11 +7,6 @@ namespace PRITEVEL
         public MainWindow()
         {
             InitializeComponent();
-        }
-
-        private void CopyText(object sender, MouseButtonEventArgs e)
-        {
-            Clipboard.SetText(((TextBlock)sender).Text);
         }
     }
 }
