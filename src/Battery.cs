@@ -931,8 +931,11 @@ namespace PRITEVEL.Model
                         catch (WebException wex)
                         {
                             // An HTTP error status lands here. returnUrl stays empty, and the
-                            // support button falls back to the contact flow.
+                            // support button falls back to the contact flow. The error response is
+                            // closed, which frees its connection.
                             HttpWebResponse response = (HttpWebResponse)wex.Response;
+                            if (response != null)
+                                response.Close();
                         }
 
                         request = null;
@@ -951,8 +954,7 @@ namespace PRITEVEL.Model
         /// <summary>
         /// Returns the user's details as JSON members without braces, ready to splice into the
         /// request body. It returns an empty string if the profile file is missing or any expected
-        /// key is absent. customerId is inserted without quotes, so its text goes in as a raw JSON
-        /// value.
+        /// key is absent. customerId keeps its JSON type: a number stays a number, text is quoted.
         /// </summary>
         private string GetUserInfo()
         {
@@ -980,14 +982,15 @@ namespace PRITEVEL.Model
 
                     // Every lookup indexes the dictionary directly. A missing key throws, and the
                     // catch returns an empty string, not a partial fragment.
-                    string customerId = ((userInfo["Credentials"] as Dictionary<string, object>)["CustomerId"]).ToString();
+                    // Each value is written as JSON, so quotes and backslashes are escaped.
+                    string customerId = serializer.Serialize((userInfo["Credentials"] as Dictionary<string, object>)["CustomerId"]);
 
                     var customerProflie = userInfo["CustomerProfileObject"] as Dictionary<string, object>;
-                    string firstName = customerProflie["FirstName"].ToString();
-                    string lastName = customerProflie["LastName"].ToString();
-                    string email = customerProflie["EmailAddress"].ToString();
+                    string firstName = serializer.Serialize(customerProflie["FirstName"].ToString());
+                    string lastName = serializer.Serialize(customerProflie["LastName"].ToString());
+                    string email = serializer.Serialize(customerProflie["EmailAddress"].ToString());
 
-                    result = "\"firstName\":\"" + firstName + "\",\"lastName\":\"" + lastName + "\",\"email\":\"" + email + "\",\"customerId\":" + customerId;
+                    result = "\"firstName\":" + firstName + ",\"lastName\":" + lastName + ",\"email\":" + email + ",\"customerId\":" + customerId;
                 }
             }
             catch (Exception ex)

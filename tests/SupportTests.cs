@@ -20,7 +20,7 @@ namespace PRITEVEL.Tests
             string profile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Hewlett-Packard\HP Support Framework\Profile\Profile.json";
             Directory.CreateDirectory(Path.GetDirectoryName(profile));
             File.WriteAllText(profile, @"{""Credentials"":{""CustomerId"":4711},
-                ""CustomerProfileObject"":{""FirstName"":""Ada"",""LastName"":""Lovelace"",""EmailAddress"":""ada@example.com""}}");
+                ""CustomerProfileObject"":{""FirstName"":""Ada \""Countess\"""",""LastName"":""Lovelace"",""EmailAddress"":""ada@example.com""}}");
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             string prefix = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/eas/";
@@ -43,7 +43,7 @@ namespace PRITEVEL.Tests
                 Assert.Contains(@"""productNo"":""AB123""", body);
                 Assert.Contains(@"""LanguageCode"": ""en-US""", body);
                 Assert.Contains(@"""userCountryCode"":""US""", body);
-                Assert.Contains(@"""firstName"":""Ada"",""lastName"":""Lovelace"",""email"":""ada@example.com"",""customerId"":4711", body);
+                Assert.Contains(@"""firstName"":""Ada \""Countess\"""",""lastName"":""Lovelace"",""email"":""ada@example.com"",""customerId"":4711", body);
                 Assert.Contains(prefix + "Support?failureId=" + failureId, built);
                 Assert.Contains("Battery:: OpenEAS:", clicked);
                 Assert.DoesNotContain("LaunchHPSFToContact", clicked);
