@@ -8,7 +8,7 @@ namespace PRITEVEL.Tests
 {
     public class BatteryTests
     {
-        // Job 1: each code group in basic mode, with the accessories flag and the warranty branches.
+        // Each code group in basic mode, with the accessories flag and the warranty branches.
         [Theory]
         [InlineData(0x00, 1, 1, true, false, "ok", "OK", "The battery is working properly.", "Buy batteries and accessories", true)]
         [InlineData(0x01, 1, 1, false, false, "ok", "OK", "The battery is working properly. Connect the AC adapter for a complete test.", null, true)]
@@ -54,7 +54,7 @@ namespace PRITEVEL.Tests
             Assert.Equal(0x94, settings.Results[0].testResultCode);
         }
 
-        // Job 2: every reading with its units, on slot 1 in warranty.
+        // Every reading with its units, on slot 1 in warranty.
         [Fact]
         public void AdvancedModeShowsReadings()
         {
@@ -164,7 +164,6 @@ namespace PRITEVEL.Tests
             Assert.Equal(string.Empty, battery.txtSvc1Status);
         }
 
-        // Job 7.
         [Fact]
         public void TooltipOffersCopy()
         {

@@ -7,7 +7,7 @@ namespace PRITEVEL.Tests
 {
     public class ButtonTests
     {
-        // Job 3: the shop pages, out of warranty.
+        // The shop pages, out of warranty.
         [Theory]
         [InlineData(0x00, 1, "PRITEVELPowerAcc")]
         [InlineData(0x30, 1, "PRITEVELReplaceBatt")]
@@ -29,7 +29,7 @@ namespace PRITEVEL.Tests
                 Assert.Contains("LaunchPSGRedirector: https://psg-redirector.service.example/redirect?name=" + page + " ", log);
         }
 
-        // Job 5: the guide that the slot's calibration value picks, from the program's Content folder.
+        // The guide that the slot's calibration value picks, from the program's Content folder.
         [Theory]
         [InlineData(1, 2, "Calibrate1")]
         [InlineData(2, 4, "Calibrate3")]

@@ -11,7 +11,7 @@ namespace PRITEVEL.Tests
 {
     public class StartTests
     {
-        // Job 8: the settings filled as App fills them, one Battery a slot as App builds them.
+        // The settings filled as App fills them, one Battery a slot as App builds them.
         [Fact]
         public void StartBuildsOneBatteryPerSlotFromTheFirmware()
         {
@@ -56,7 +56,6 @@ acPowerOn=true
             Assert.Equal(new DateTime(2026, 3, 1), settings.WarrantyStartDate);
         }
 
-        // Job 6.
         [Theory]
         [InlineData("Charge=87", "87%", true)]
         [InlineData("ProductNumber=AB123", "", false)]

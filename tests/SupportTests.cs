@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PRITEVEL.Tests
 {
-    // Job 4: support for a battery in warranty.
+    // Support for a battery in warranty.
     public class SupportTests
     {
         [Fact]
