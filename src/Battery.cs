@@ -824,11 +824,11 @@ namespace PRITEVEL.Model
                     ushort op = 1537;
                     if (res.deviceInstance == 1)
                         op = 1538;
-                    string failurId = HCSettings.getWarrantyID(op, (ushort)HCSettings.WarrantyStartDate.Year,
+                    string failureId = HCSettings.getWarrantyID(op, (ushort)HCSettings.WarrantyStartDate.Year,
                             (ushort)HCSettings.WarrantyStartDate.Month, (ushort)HCSettings.WarrantyStartDate.Day);
 
 
-                    if (!string.IsNullOrEmpty(failurId))
+                    if (!string.IsNullOrEmpty(failureId))
                     {
 
                         string baseAddress = string.Empty;
@@ -836,9 +836,9 @@ namespace PRITEVEL.Model
                         // missing key or an empty value keeps the built-in address.
                         if (DebugLog.IsDebug)
                         {
-                            RegistryKey tke = Registry.LocalMachine.OpenSubKey("Software\\" + HCSettings.set64BitPath() + "Velvito-Packard\\HPSATest");
-                            if (tke != null)
-                                baseAddress = tke.GetValue("EASServer", "").ToString();
+                            RegistryKey testKey = Registry.LocalMachine.OpenSubKey("Software\\" + HCSettings.set64BitPath() + "Velvito-Packard\\HPSATest");
+                            if (testKey != null)
+                                baseAddress = testKey.GetValue("EASServer", "").ToString();
                         }
 
                         if (string.IsNullOrEmpty(baseAddress))
@@ -876,7 +876,7 @@ namespace PRITEVEL.Model
                         // example "AB123#XYZ" sends "AB123". A '#' at index 0 keeps the whole
                         // value. The user fragment and its comma are left out when GetUserInfo
                         // returns empty. A missing ReleaseId value sends an empty string.
-                        var postData = "{  \"SessionId\": 0,\"UseCase\": \"HPSA8\",\"Context\": \"FailureId\",\"FromPage\": \"INI\",\"LanguageCode\": \"" + HCSettings.getAslLanguage() + "\",\"UserState\": \"A\",\"EntryGroup\":{\"failureId\":\"" + failurId
+                        var postData = "{  \"SessionId\": 0,\"UseCase\": \"HPSA8\",\"Context\": \"FailureId\",\"FromPage\": \"INI\",\"LanguageCode\": \"" + HCSettings.getAslLanguage() + "\",\"UserState\": \"A\",\"EntryGroup\":{\"failureId\":\"" + failureId
                                 + "\",\"productNo\":\"" + (productNo.IndexOf('#') > 0 ? productNo.Substring(0, productNo.IndexOf('#')) : productNo) + "\",\"userCountryCode\":\"" + HCSettings.GetOOBECountryCode() + "\",\"origin\":\"BatteryCheck\",\"originId\":\"" + Guid.NewGuid()
                                 + "\"," + (string.IsNullOrEmpty(userDetails) ? "" : userDetails + ",")
                                 + "\"diagVersion\":\"" + Assembly.GetExecutingAssembly().GetName().Version + "\",\"OSversion\":\""
@@ -901,9 +901,9 @@ namespace PRITEVEL.Model
                                 stream.Write(data, 0, data.Length);
                             }
 
-                            using (Stream get = ((HttpWebResponse)request.GetResponse()).GetResponseStream())
+                            using (Stream responseStream = ((HttpWebResponse)request.GetResponse()).GetResponseStream())
                             {
-                                string text = new StreamReader(get, Encoding.UTF8).ReadToEnd();
+                                string text = new StreamReader(responseStream, Encoding.UTF8).ReadToEnd();
                                 if (DebugLog.IsDebug)
                                     DebugLog.LogDebugMessage(@"Battery:: CheckEAS: Json Responsed: " + text, DebugLog.IndentType.NONE);
 
@@ -914,8 +914,8 @@ namespace PRITEVEL.Model
                                     // Expects the shape {"sections":[{"Url":"..."}]}. A different
                                     // shape or an empty array throws, the outer catch logs it, and
                                     // easUrl stays empty.
-                                    var dictObj = (object[])(serializer.DeserializeObject(text) as Dictionary<string, Object>)["sections"];
-                                    string pageUrl = ((dictObj[0] as Dictionary<string, object>)["Url"]).ToString();
+                                    var sections = (object[])(serializer.DeserializeObject(text) as Dictionary<string, Object>)["sections"];
+                                    string pageUrl = ((sections[0] as Dictionary<string, object>)["Url"]).ToString();
                                     Uri pageUri;
                                     // Only an absolute http or https address is kept. Anything
                                     // else, such as a file path, leaves returnUrl empty, so
@@ -985,10 +985,10 @@ namespace PRITEVEL.Model
                     // Each value is written as JSON, so quotes and backslashes are escaped.
                     string customerId = serializer.Serialize((userInfo["Credentials"] as Dictionary<string, object>)["CustomerId"]);
 
-                    var customerProflie = userInfo["CustomerProfileObject"] as Dictionary<string, object>;
-                    string firstName = serializer.Serialize(customerProflie["FirstName"].ToString());
-                    string lastName = serializer.Serialize(customerProflie["LastName"].ToString());
-                    string email = serializer.Serialize(customerProflie["EmailAddress"].ToString());
+                    var customerProfile = userInfo["CustomerProfileObject"] as Dictionary<string, object>;
+                    string firstName = serializer.Serialize(customerProfile["FirstName"].ToString());
+                    string lastName = serializer.Serialize(customerProfile["LastName"].ToString());
+                    string email = serializer.Serialize(customerProfile["EmailAddress"].ToString());
 
                     result = "\"firstName\":" + firstName + ",\"lastName\":" + lastName + ",\"email\":" + email + ",\"customerId\":" + customerId;
                 }
@@ -1009,14 +1009,14 @@ namespace PRITEVEL.Model
         {
             try
             {
-                String sysRcvExec = HCSettings.getAppPath();
+                String appPath = HCSettings.getAppPath();
                 // The app path must contain "JalvoZa". If it does not, IndexOf returns -1,
                 // Substring throws, and nothing opens. For example, "\"C:\\App\\JalvoZa.exe\""
                 // becomes "C:\\App\\" after the quote is replaced and trimmed, and "Content" is
                 // appended to it.
-                String rcvPath = sysRcvExec.Substring(0, sysRcvExec.IndexOf("JalvoZa"));
-                rcvPath = rcvPath.Replace('"', ' ');
-                rcvPath = rcvPath.Trim();
+                String appFolder = appPath.Substring(0, appPath.IndexOf("JalvoZa"));
+                appFolder = appFolder.Replace('"', ' ');
+                appFolder = appFolder.Trim();
 
                 try
                 {
@@ -1025,25 +1025,25 @@ namespace PRITEVEL.Model
                     switch (HCSettings.Results[0].calibration)
                     {
                         case 1:
-                            HCSettings.launchSolutionViewer("Calibrate0", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate0", appFolder + "Content");
                             break;
                         case 2:
-                            HCSettings.launchSolutionViewer("Calibrate1", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate1", appFolder + "Content");
                             break;
                         case 3:
-                            HCSettings.launchSolutionViewer("Calibrate2", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate2", appFolder + "Content");
                             break;
                         case 4:
-                            HCSettings.launchSolutionViewer("Calibrate3", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate3", appFolder + "Content");
                             break;
                         default:
-                            HCSettings.launchSolutionViewer("Calibrate0", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate0", appFolder + "Content");
                             break;
                     }
                 }
                 catch
                 {
-                    HCSettings.launchSolutionViewer("Calibrate0", rcvPath + "Content");
+                    HCSettings.launchSolutionViewer("Calibrate0", appFolder + "Content");
                 }
 
             }
@@ -1062,35 +1062,35 @@ namespace PRITEVEL.Model
         {
             try
             {
-                String sysRcvExec = HCSettings.getAppPath();
-                String rcvPath = sysRcvExec.Substring(0, sysRcvExec.IndexOf("JalvoZa"));
-                rcvPath = rcvPath.Replace('"', ' ');
-                rcvPath = rcvPath.Trim();
+                String appPath = HCSettings.getAppPath();
+                String appFolder = appPath.Substring(0, appPath.IndexOf("JalvoZa"));
+                appFolder = appFolder.Replace('"', ' ');
+                appFolder = appFolder.Trim();
 
                 try
                 {
                     switch (HCSettings.Results[1].calibration)
                     {
                         case 1:
-                            HCSettings.launchSolutionViewer("Calibrate0", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate0", appFolder + "Content");
                             break;
                         case 2:
-                            HCSettings.launchSolutionViewer("Calibrate1", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate1", appFolder + "Content");
                             break;
                         case 3:
-                            HCSettings.launchSolutionViewer("Calibrate2", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate2", appFolder + "Content");
                             break;
                         case 4:
-                            HCSettings.launchSolutionViewer("Calibrate3", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate3", appFolder + "Content");
                             break;
                         default:
-                            HCSettings.launchSolutionViewer("Calibrate0", rcvPath + "Content");
+                            HCSettings.launchSolutionViewer("Calibrate0", appFolder + "Content");
                             break;
                     }
                 }
                 catch
                 {
-                    HCSettings.launchSolutionViewer("Calibrate0", rcvPath + "Content");
+                    HCSettings.launchSolutionViewer("Calibrate0", appFolder + "Content");
                 }
 
             }
@@ -1729,13 +1729,13 @@ namespace PRITEVEL.Model
             }
         }
 
-        private string txtchargecapacityvalue1 = string.Empty;
+        private string txtchargecapacityvalue = string.Empty;
         public string txtChargeCapacityValue
         {
-            get { return txtchargecapacityvalue1; }
+            get { return txtchargecapacityvalue; }
             set
             {
-                txtchargecapacityvalue1 = value;
+                txtchargecapacityvalue = value;
                 OnPropertyChanged("txtChargeCapacityValue");
             }
         }
