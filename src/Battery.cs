@@ -391,7 +391,7 @@ namespace PRITEVEL.Model
                 // HCSettings.Results later and finds no action for 0x94. This assumes res is the
                 // same object held in that list.
                 if(res != null)
-                    res.testResultCode = 0x94;
+                    res.testResultCode = code;
 
                 if (advancedMode)
                 {
@@ -901,7 +901,7 @@ namespace PRITEVEL.Model
                                 stream.Write(data, 0, data.Length);
                             }
 
-                            using (Stream responseStream = ((HttpWebResponse)request.GetResponse()).GetResponseStream())
+                            using (Stream responseStream = request.GetResponse().GetResponseStream())
                             {
                                 string text = new StreamReader(responseStream, Encoding.UTF8).ReadToEnd();
                                 if (DebugLog.IsDebug)
@@ -933,9 +933,8 @@ namespace PRITEVEL.Model
                             // An HTTP error status lands here. returnUrl stays empty, and the
                             // support button falls back to the contact flow. The error response is
                             // closed, which frees its connection.
-                            HttpWebResponse response = (HttpWebResponse)wex.Response;
-                            if (response != null)
-                                response.Close();
+                            if (wex.Response != null)
+                                wex.Response.Close();
                         }
 
                         request = null;
